@@ -1,0 +1,18 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty MonoBehaviour with no fields or logic.
+/// </summary>
+public class TCPCommunicationLayer : MonoBehaviour {
+
+
+	// Use this for initialization
+	void Start () {
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+}
