@@ -41,37 +41,37 @@ public class DifficultySubSceneObject : SubSceneObject {
 		// The difficulty must be stored before exiting, because the game and result scenes read it
 		// from GameDataHolder.
 		GameDataHolder.GetInstance().GameDifficulty = Difficulty.EASY;
-		OnExitSubScene(Constants.SUBSCENE_GAME, NGUISubScene.TRANSIT_NEXT, true);
+		OnExitSubScene(Constants.SUBSCENE_GAME, SubSceneManager.TRANSITION_ROTATE_COUNTERCLOCKWISE, true);
     }
 
 	public void OnNormalButtonClicked()
     {
 		GameDataHolder.GetInstance().GameDifficulty = Difficulty.NORMAL;
-		OnExitSubScene(Constants.SUBSCENE_GAME, NGUISubScene.TRANSIT_NEXT, true);
+		OnExitSubScene(Constants.SUBSCENE_GAME, SubSceneManager.TRANSITION_ROTATE_COUNTERCLOCKWISE, true);
     }
 
 	public void OnHardButtonClicked()
     {
 		GameDataHolder.GetInstance().GameDifficulty = Difficulty.HARD;
-		OnExitSubScene(Constants.SUBSCENE_GAME, NGUISubScene.TRANSIT_NEXT, true);
+		OnExitSubScene(Constants.SUBSCENE_GAME, SubSceneManager.TRANSITION_ROTATE_COUNTERCLOCKWISE, true);
     }
         
 	public void OnHellButtonClicked()
     {
 		GameDataHolder.GetInstance().GameDifficulty = Difficulty.HELL;
-		OnExitSubScene(Constants.SUBSCENE_GAME, NGUISubScene.TRANSIT_NEXT, true);
+		OnExitSubScene(Constants.SUBSCENE_GAME, SubSceneManager.TRANSITION_ROTATE_COUNTERCLOCKWISE, true);
     }
 
 	public void OnGhostButtonClicked()
     {
         GameDataHolder.GetInstance().GameDifficulty = Difficulty.GHOST;
-        OnExitSubScene(Constants.SUBSCENE_GAME, NGUISubScene.TRANSIT_NEXT, true);
+        OnExitSubScene(Constants.SUBSCENE_GAME, SubSceneManager.TRANSITION_ROTATE_COUNTERCLOCKWISE, true);
     }
 
 	public void OnMenuButtonClicked()
 	{
 		// Goes back to the menu with the previous-direction transition.
-		OnExitSubScene(Constants.SUBSCENE_MENU, NGUISubScene.TRANSIT_PREVIOUS, true);
+		OnExitSubScene(Constants.SUBSCENE_MENU, SubSceneManager.TRANSITION_ROTATE_CLOCKWISE, true);
 	}
 
 }

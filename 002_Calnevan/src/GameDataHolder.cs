@@ -76,15 +76,14 @@ public class GameDataHolder
 		// Runs only when a logged-in user ID is present.
 		if (!m_CalneVanIxdalorAPI.MyUserID.Equals(string.Empty))
         {
-			// A logged-in player is marked as having finished the tutorial, and the flag is set
-			// again after the wipe below.
-			IsTutorialFinished = true;
 			if (!PlayerPrefs.GetString(TAG_USERID, string.Empty).Equals(m_CalneVanIxdalorAPI.MyUserID))
             {
 				// A different stored user ID wipes every local pref, including best scores, so one
 				// account's scores never mix with another's.
 				PlayerPrefs.DeleteAll();
 			}
+			// A logged-in player is marked as having finished the tutorial, after the wipe above.
+			IsTutorialFinished = true;
 
 			// This is not followed by PlayerPrefs.Save, so it is flushed only by a later save or
 			// by Unity on exit.

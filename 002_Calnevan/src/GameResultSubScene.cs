@@ -76,14 +76,14 @@ public class GameResultSubScene : SubSceneObject {
 
 	public void OnMenuButtonClicked ()
     {
-		OnExitSubScene(Constants.SUBSCENE_MENU, NGUISubScene.TRANSIT_PREVIOUS, true);
+		OnExitSubScene(Constants.SUBSCENE_MENU, SubSceneManager.TRANSITION_ROTATE_CLOCKWISE, true);
 	}
 
 	public void OnRetryButtonClicked ()
     {
 		// Retry goes back to the game with the previous-direction transition, keeping the same
 		// difficulty.
-		OnExitSubScene(Constants.SUBSCENE_GAME, NGUISubScene.TRANSIT_PREVIOUS, true);
+		OnExitSubScene(Constants.SUBSCENE_GAME, SubSceneManager.TRANSITION_ROTATE_CLOCKWISE, true);
 	}
 
 	public void OnShareButtonClicked ()

@@ -1,8 +1,5 @@
 using System;
 using UnityEngine;
-using Calnevan.Animation;
-using Calnevan.Audio;
-using Calnevan.Config;
 
 
 /// <summary>

@@ -1,15 +1,10 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Calnevan.Data;
 using Calnevan.HitTower.Data;
 using Calnevan.HitTower.Engine;
 using Calnevan.Utils;
-using UnityEngine.SocialPlatforms;
 using System.Collections;
 using Calnevan.Social.Ixdalor;
-using Calnevan.Animation;
-using Calnevan.Audio;
-using Calnevan.Config;
 
 namespace Calnevan.HitTower.Engine
 {
@@ -137,6 +132,13 @@ namespace Calnevan.HitTower.Engine
             }
 
             int randomMode = Random.Range(0, MUSIC_MODE_RANGE);
+            m_MusicMode = randomMode == MUSIC_MODE_TARGET;
+            if(m_MusicMode){
+                m_KeySoundInfoList = new List<KeySoundInfo>();
+                foreach(string line in Resources.Load<TextAsset>("NoteData").text.Split(DELIMITER, System.StringSplitOptions.RemoveEmptyEntries)){
+                    ReadNoteData(line.Split(','));
+                }
+            }
         }
 
         /// <summary>
