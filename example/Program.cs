@@ -20,27 +20,41 @@ public static class Program
             if (args[i] == "--lang") Application.systemLanguage = Enum.Parse<SystemLanguage>(args[i + 1], true);
             else if (args[i] == "--seed") UnityEngine.Random.InitState(int.Parse(args[i + 1]));
         }
-        Start();
-        Console.WriteLine(Screen());
+        for (int i = 0; i < 5; i++) IxdalorPlatform.CreateLeaderboard("pokeblock" + i);
+        Console.WriteLine("Set up the social service with login and player lines; the game starts at the first other command.");
+        bool started = false;
         string line;
         while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
         {
             if (line.Trim().Length == 0) continue;
-            Run(line);
-            Console.WriteLine(Screen());
+            bool setUp = line.StartsWith("login ") || line.StartsWith("player ");
+            if (!started && !setUp)
+            {
+                started = true;
+                Start();
+                Console.WriteLine(Screen());
+            }
+            try
+            {
+                Run(line);
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine(e.Message);
+            }
+            if (started) Console.WriteLine(Screen());
         }
     }
 
-    /// <summary>The game's start, as the phone would run it: the leaderboards the service holds, then InitScene.</summary>
+    /// <summary>The game's start, as the phone would run it: InitScene, then its first frames.</summary>
     public static void Start()
     {
         Scenes.Register();
-        for (int i = 0; i < 5; i++) IxdalorPlatform.CreateLeaderboard("pokeblock" + i);
         UnityPlayer.LoadScene("InitScene");
         UnityPlayer.Run(COMMAND_TIME);
     }
 
-    /// <summary>Carries out one command, then runs its frames.</summary>
+    /// <summary>Carries out one command, then runs its frames (while the game runs).</summary>
     public static void Run(string command)
     {
         string[] words = command.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -68,7 +82,7 @@ public static class Program
                 Console.WriteLine("commands: tap NAME | tap | wait SECONDS | pause | resume | login ID NAME [PNG] | player BOARD ID NAME SCORE [PNG] | quit");
                 return;
         }
-        UnityPlayer.Run(seconds);
+        if (SubSceneManager.s_Instance != null) UnityPlayer.Run(seconds);
     }
 
     /// <summary>The active object of that name, in the newest sub-scene first: a button is clicked, a switch flipped, a tap target touched.</summary>

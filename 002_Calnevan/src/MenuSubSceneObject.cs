@@ -126,6 +126,6 @@ public class MenuSubSceneObject : SubSceneObject {
     
     public void OnShowCommunityButtonClick()
     {
-        m_CalneVanIxdalorAPI.ShowCommunity(() => {});
+        CalneVanIxdalorAPI.GetInstance().ShowCommunity(() => {});
     }
 }
