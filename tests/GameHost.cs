@@ -39,6 +39,23 @@ public static class GameHost
         UnityPlayer.Run(0.25f);
     }
 
+    /// <summary>
+    /// The app started again after a Start: the prefs kept (as their file keeps them), the signed-in service as
+    /// it is, the game's statics and objects new.
+    /// </summary>
+    public static void Restart()
+    {
+        if (!s_Started) throw new System.InvalidOperationException("Restart follows a Start");
+        UnityPlayer.Output = Output.Add;
+        Time.timeScale = 1;
+        NGUITools.soundVolume = 1;
+        Object.DestroyImmediate(CalneVanIxdalorAPI.GetInstance().gameObject);
+        typeof(GameDataHolder).GetField("s_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        Output.Clear();
+        UnityPlayer.LoadScene("GameScene");
+        UnityPlayer.Run(0.25f);
+    }
+
     /// <summary>Runs commands as typed at the example's prompt.</summary>
     public static void Do(params string[] commands)
     {
