@@ -132,6 +132,9 @@ public class SocialTests
         Assert.False(Loading("Easy"));
         Assert.Equal("7,8,9,10,11", Ranks("Easy"));
 
+        GameHost.Do("tap NormalTab");
+        Assert.True(Loading("Normal"));
+        Assert.False(Loading("Easy"));
         // Normal: rank 3 → 1–5; Hard: 2–6 (3–7 gives four rows, so one more a rank higher).
         string[] levels = { "Normal", "Hard", "Hell", "Ghost" }, ranks = { "1,2,3,4,5", "2,3,4,5,6", "1", "1,2" };
         for (int i = 0; i < 4; i++)
@@ -201,7 +204,7 @@ public class SocialTests
     public void CommunityButtonOpensTheCommunity_OnTheMenuOnly()
     {
         GameHost.Start(signedInAs: "u1");
-        GameHost.Do("tap IxdalorCommunityButton");
+        GameHost.Do("tap SettingsButton", "wait 1.5", "tap MenuButton", "wait 1.5", "tap IxdalorCommunityButton");
         Assert.Single(GameHost.Output, "[log] [Ixdalor] community shown");
         Assert.True(Logged("[Ixdalor] community closed"));
         GameHost.Do("tap RankingButton", "wait 1.5");

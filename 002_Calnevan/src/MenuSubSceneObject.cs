@@ -41,8 +41,9 @@ public class MenuSubSceneObject : SubSceneObject {
             } else {}
         }
         // Runs on both branches, so a scene object named "IxdalorCommunityButton" must exist; each
-        // entry adds another listener.
+        // entry replaces the listener of the menu before it.
         UnityEngine.UI.Button ixdalorCommunityButton = UnityEngine.GameObject.Find ("IxdalorCommunityButton").GetComponent<UnityEngine.UI.Button>();
+        ixdalorCommunityButton.onClick.RemoveAllListeners ();
         ixdalorCommunityButton.onClick.AddListener (OnShowCommunityButtonClick);
     }
 

@@ -55,30 +55,35 @@ public class RankingContentManager : UIComponent
     /// </summary>
     public void OnEasyTabClicked(){
         OnTabClicked(Difficulty.EASY);
+        m_SelectedTabAnimation = GetRankingContentByDifficulty(Difficulty.EASY).transform.Find("LoadingAnimation").gameObject;
         m_SelectedTabAnimation.SetActive(true);
         ClearContent();
     }
     
     public void OnNormalTabClicked(){
         OnTabClicked(Difficulty.NORMAL);
+        m_SelectedTabAnimation = GetRankingContentByDifficulty(Difficulty.NORMAL).transform.Find("LoadingAnimation").gameObject;
         m_SelectedTabAnimation.SetActive(true);
         ClearContent();
     }
 
     public void OnHardTabClicked(){
         OnTabClicked(Difficulty.HARD);
+        m_SelectedTabAnimation = GetRankingContentByDifficulty(Difficulty.HARD).transform.Find("LoadingAnimation").gameObject;
         m_SelectedTabAnimation.SetActive(true);
         ClearContent();
     }
 
     public void OnHellTabClicked(){
         OnTabClicked(Difficulty.HELL);
+        m_SelectedTabAnimation = GetRankingContentByDifficulty(Difficulty.HELL).transform.Find("LoadingAnimation").gameObject;
         m_SelectedTabAnimation.SetActive(true);
         ClearContent();
     }
 
     public void OnGhostTabClicked(){
         OnTabClicked(Difficulty.GHOST);
+        m_SelectedTabAnimation = GetRankingContentByDifficulty(Difficulty.GHOST).transform.Find("LoadingAnimation").gameObject;
         m_SelectedTabAnimation.SetActive(true);
         ClearContent();
     }

@@ -395,6 +395,11 @@ namespace UnityEngine.Events
             m_Listeners.Add(call);
         }
 
+        public void RemoveAllListeners()
+        {
+            m_Listeners.Clear();
+        }
+
         public void Invoke()
         {
             foreach (UnityAction call in m_Listeners.ToArray()) call();
