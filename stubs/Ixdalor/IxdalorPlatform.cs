@@ -34,9 +34,6 @@ namespace Ixdalor.UnitySDK
 		/// <summary>True once Initialize was called.</summary>
 		public static bool IsInitialized { get { return s_Initialized; } }
 
-		/// <summary>The logged-in user, or null when logged out.</summary>
-		public static IxdalorUser CurrentUser { get { return s_CurrentUser == null ? null : Copy(s_CurrentUser); } }
-
 		// ---- Host / test set-up ----
 
 		/// <summary>The account the next login logs in as (also a known user, with the app).</summary>

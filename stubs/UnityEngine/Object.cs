@@ -69,11 +69,6 @@ namespace UnityEngine
             return Cloner.Clone(original, parent);
         }
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return (T)Cloner.Clone(original, null);
-        }
-
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -116,10 +111,6 @@ namespace UnityEngine
             m_Transform = new Transform();
             Attach(m_Transform);
             if (!m_IsAsset) UnityPlayer.s_Objects.Add(this);
-        }
-
-        public GameObject() : this("New Game Object")
-        {
         }
 
         public Transform transform
@@ -295,7 +286,6 @@ namespace UnityEngine
 
         public Vector3 localPosition;
         public Quaternion localRotation = Quaternion.identity;
-        public Vector3 localScale = new Vector3(1f, 1f, 1f);
 
         public Transform parent
         {

@@ -313,7 +313,6 @@ namespace UnityEngine
             map[source.transform] = copy.transform;
             copy.transform.localPosition = source.transform.localPosition;
             copy.transform.localRotation = source.transform.localRotation;
-            copy.transform.localScale = source.transform.localScale;
             foreach (Component c in source.m_Components)
             {
                 if (c is Transform) continue;

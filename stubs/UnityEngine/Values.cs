@@ -30,11 +30,6 @@ namespace UnityEngine
         {
             return new Vector2(v.x, v.y);
         }
-
-        public override string ToString()
-        {
-            return ((Vector3)this).ToString();
-        }
     }
 
     public struct Vector3
