@@ -19,24 +19,19 @@ public static class GameHost
     /// <summary>A fresh start: prefs wiped, the tutorial done unless asked, the social service and the game's wrapper new.</summary>
     public static void Start(bool tutorialDone = true, string signedInAs = null)
     {
-        UnityPlayer.Output = Output.Add;
-        Time.timeScale = 1;
         PlayerPrefs.DeleteAll();
         if (tutorialDone) PlayerPrefs.SetInt("tutorial_finished", 1);
         IxdalorPlatform.Reset();
         if (signedInAs != null) IxdalorPlatform.SignIn(signedInAs, signedInAs + "_name");
-        Object.DestroyImmediate(CalneVanIxdalorAPI.GetInstance().gameObject);
-        typeof(GameDataHolder).GetField("s_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         for (int i = 0; i < 5; i++) IxdalorPlatform.CreateLeaderboard("pokeblock" + i);
-        Output.Clear();
-        if (!s_Started)
+        if (s_Started)
         {
-            s_Started = true;
-            Program.Start();
+            Restart();
             return;
         }
-        UnityPlayer.LoadScene("GameScene");
-        UnityPlayer.Run(0.25f);
+        s_Started = true;
+        UnityPlayer.Output = Output.Add;
+        Program.Start();
     }
 
     /// <summary>

@@ -127,6 +127,6 @@ public class MenuSubSceneObject : SubSceneObject {
     
     public void OnShowCommunityButtonClick()
     {
-        CalneVanIxdalorAPI.GetInstance().ShowCommunity(() => {});
+        m_CalneVanIxdalorAPI.ShowCommunity(() => {});
     }
 }
