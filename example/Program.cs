@@ -17,7 +17,7 @@ public static class Program
         Console.OutputEncoding = Encoding.UTF8;
         for (int i = 0; i + 1 < args.Length; i += 2)
         {
-            if (args[i] == "--lang") Application.systemLanguage = Enum.Parse<SystemLanguage>(args[i + 1], true);
+            if (args[i] == "--lang") Application.systemLanguage = Enum.TryParse(args[i + 1], true, out SystemLanguage language) ? language : SystemLanguage.Unknown;
             else if (args[i] == "--seed") UnityEngine.Random.InitState(int.Parse(args[i + 1]));
         }
         for (int i = 0; i < 5; i++) IxdalorPlatform.CreateLeaderboard("pokeblock" + i);

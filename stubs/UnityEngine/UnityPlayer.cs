@@ -235,6 +235,7 @@ namespace UnityEngine
         internal readonly MonoBehaviour m_Owner;
         private readonly IEnumerator m_Routine;
         private float m_ResumeTime;
+        private int m_StepFrame;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
@@ -246,11 +247,12 @@ namespace UnityEngine
         {
             object current = m_Routine.Current;
             if (current is WWW www) return www.isDone;
-            return Time.time >= m_ResumeTime;
+            return Time.frameCount > m_StepFrame && Time.time >= m_ResumeTime;
         }
 
         internal void Step()
         {
+            m_StepFrame = Time.frameCount;
             bool more;
             try
             {
