@@ -20,7 +20,7 @@ public static class Program
             if (args[i] == "--lang") Application.systemLanguage = Enum.TryParse(args[i + 1], true, out SystemLanguage language) ? language : SystemLanguage.Unknown;
             else if (args[i] == "--seed") UnityEngine.Random.InitState(int.Parse(args[i + 1]));
         }
-        for (int i = 0; i < 5; i++) IxdalorPlatform.CreateLeaderboard("pokeblock" + i);
+        CreateLeaderboards();
         Console.WriteLine("Set up the social service with login and player lines; the game starts at the first other command.");
         bool started = false;
         string line;
@@ -44,6 +44,12 @@ public static class Program
             }
             if (started) Console.WriteLine(Screen());
         }
+    }
+
+    /// <summary>The leaderboards the social service holds: pokeblock0 (Easy) … pokeblock4 (Ghost).</summary>
+    public static void CreateLeaderboards()
+    {
+        for (int i = 0; i < 5; i++) IxdalorPlatform.CreateLeaderboard("pokeblock" + i);
     }
 
     /// <summary>The game's start, as the phone would run it: InitScene, then its first frames.</summary>
@@ -151,12 +157,10 @@ public static class Program
             if (folded)
             {
                 foreach (Transform part in child) shows.Add(part.GetComponent<UISprite>().spriteName);
-                screen.AppendLine(new string(' ', depth * 2) + go.name + "  " + string.Join(", ", shows) + "  " + child.position);
-                continue;
             }
             if (shows.Count > 0) screen.AppendLine(new string(' ', depth * 2) + go.name + "  " + string.Join(", ", shows) + "  " + child.position);
             else if (child.childCount > 0) screen.AppendLine(new string(' ', depth * 2) + go.name);
-            Describe(child, depth + 1, screen);
+            if (!folded) Describe(child, depth + 1, screen);
         }
     }
 

@@ -7,6 +7,7 @@ using UnityEngine;
 
 public static class Scenes
 {
+    private static readonly string[] LEVELS = { "Easy", "Normal", "Hard", "Hell", "Ghost" };
     private static bool s_Registered;
 
     /// <summary>Registers the prefabs with Resources and the two scenes with the player (once).</summary>
@@ -174,11 +175,10 @@ public static class Scenes
         RankingSubSceneObject ranking = SubScene<RankingSubSceneObject>("RankingSubScene", 1);
         GameObject panel = Child(ranking.gameObject, "RankingPanel");
         RankingContentManager manager = panel.AddComponent<RankingContentManager>();
-        string[] levels = { "Easy", "Normal", "Hard", "Hell", "Ghost" };
-        for (int i = 0; i < levels.Length; i++)
+        for (int i = 0; i < LEVELS.Length; i++)
         {
-            Button(panel, levels[i] + "Tab", "tab_" + levels[i].ToLower(), -280 + i * 140, 450, manager, "On" + levels[i] + "TabClicked");
-            GameObject content = Child(panel, "Content" + levels[i]);
+            Button(panel, LEVELS[i] + "Tab", "tab_" + LEVELS[i].ToLower(), -280 + i * 140, 450, manager, "On" + LEVELS[i] + "TabClicked");
+            GameObject content = Child(panel, "Content" + LEVELS[i]);
             Child(content, "ContentGrid", 0, 300).AddComponent<UIGrid>();
             Sprite(content, "LoadingAnimation", "loading", 0, 0, i == 0);
         }
@@ -188,10 +188,9 @@ public static class Scenes
     private static void BuildDifficulty()
     {
         DifficultySubSceneObject difficulty = SubScene<DifficultySubSceneObject>("DifficultySubScene", 2);
-        string[] levels = { "Easy", "Normal", "Hard", "Hell", "Ghost" };
-        for (int i = 0; i < levels.Length; i++)
+        for (int i = 0; i < LEVELS.Length; i++)
         {
-            Button(difficulty.gameObject, levels[i] + "Button", "btn_" + levels[i].ToLower(), 0, 300 - i * 120, difficulty, "On" + levels[i] + "ButtonClicked");
+            Button(difficulty.gameObject, LEVELS[i] + "Button", "btn_" + LEVELS[i].ToLower(), 0, 300 - i * 120, difficulty, "On" + LEVELS[i] + "ButtonClicked");
         }
         Button(difficulty.gameObject, "MenuButton", "btn_menu", 0, -560, difficulty, "OnMenuButtonClicked");
     }
@@ -219,8 +218,7 @@ public static class Scenes
         flash.style = UITweener.Style.PingPong;
         flash.duration = 0.2f;
         flash.enabled = false;
-        string[] levels = { "Easy", "Normal", "Hard", "Hell", "Ghost" };
-        for (int i = 0; i < levels.Length; i++) ColourButtons(go, "InputController_" + levels[i], i + 2, false);
+        for (int i = 0; i < LEVELS.Length; i++) ColourButtons(go, "InputController_" + LEVELS[i], i + 2, false);
         Chick(go, true);
     }
 

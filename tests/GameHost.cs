@@ -23,7 +23,7 @@ public static class GameHost
         if (tutorialDone) PlayerPrefs.SetInt("tutorial_finished", 1);
         IxdalorPlatform.Reset();
         if (signedInAs != null) IxdalorPlatform.SignIn(signedInAs, signedInAs + "_name");
-        for (int i = 0; i < 5; i++) IxdalorPlatform.CreateLeaderboard("pokeblock" + i);
+        Program.CreateLeaderboards();
         if (s_Started)
         {
             Restart();
