@@ -68,13 +68,16 @@ public class SocialTests
     }
 
     [Fact]
-    public void SyncOnLogin_SubmitsAHigherLocalBest_AnotherUserWipesThePrefsButKeepsTheTutorialMark()
+    public void SyncOnLogin_SubmitsAHigherLocalBest_CopiesAHigherBoardBest_AnotherUserWipesThePrefsButKeepsTheTutorialMark()
     {
         GameHost.Start(signedInAs: "u1");
         PlayerPrefs.SetFloat("best_score_easy", 7);
+        IxdalorPlatform.AddPlayer("pokeblock1", "u1", "u1_name", 12);
         GameHost.Restart();
         Assert.Equal(7, Entry(0, "u1").value);
         Assert.Equal(7f, PlayerPrefs.GetFloat("best_score_easy", 0));
+        Assert.Equal(12f, PlayerPrefs.GetFloat("best_score_normal", 0));
+        Assert.Equal(12, Entry(1, "u1").value);
 
         IxdalorPlatform.SignIn("u2", "Bea");
         GameHost.Restart();

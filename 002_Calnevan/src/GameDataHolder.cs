@@ -92,9 +92,8 @@ public class GameDataHolder
 			Array difficultyList = Enum.GetValues(typeof(Difficulty));
 			foreach (Difficulty difficulty in difficultyList)
             {
-				// The result depends on GetScore calling its callback before returning; otherwise
-				// this is 0 and every local best above 0 is submitted again.
-				float bestIxdalorScore = RetrieveIxdalorBestScore(difficulty);
+				// The comparison runs once this difficulty's board answer has arrived.
+				RetrieveIxdalorBestScore(difficulty, (float bestIxdalorScore) => {
 				float bestScore = GetBestScore(difficulty);
 				if (bestScore > bestIxdalorScore)
                 {
@@ -111,6 +110,7 @@ public class GameDataHolder
 					// update last score to 0 when game started
 					SubmitIxdalorScore(difficulty, 0);
 				}
+				});
 			}
 		}
 	}
@@ -218,7 +218,7 @@ public class GameDataHolder
 		}
 	}
 
-	private float RetrieveIxdalorBestScore (Difficulty gameDifficulty)
+	private void RetrieveIxdalorBestScore (Difficulty gameDifficulty, Action<float> onRetrieved)
     {
 		float score = 0.0f;
 		if (!m_CalneVanIxdalorAPI.MyUserID.Equals(string.Empty))
@@ -237,15 +237,16 @@ public class GameDataHolder
 				m_CalneVanIxdalorAPI.GetScore(leaderboardID, m_CalneVanIxdalorAPI.MyUserID, fields, (CalneVanIxdalorAPIReturnCode returnCode, IxdalorLeaderboardTopScore returnScore) => {
 					if (returnCode == CalneVanIxdalorAPIReturnCode.SUCCESS)
                     {
-						// The score is assigned only if the callback runs before the method
-						// returns.
+						// The board's best, or 0 when the answer is not SUCCESS.
 						score = (float)returnScore.value;
 					}
+					onRetrieved(score);
 				});
+				return;
 			}
 		}
 
-		return score;
+		onRetrieved(score);
 	}
 
 	/// <summary>
