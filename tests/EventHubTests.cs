@@ -22,6 +22,23 @@ public class EventHubTests
         Assert.Equal(1, l.Calls);
     }
 
+    class Leaver : IEventListener
+    {
+        public int Calls;
+        public void HandleEvent(object sender, string key, EventArgs args) { Calls++; EventHub.UnregisterEvent(key, this); }
+    }
+
+    [Fact]
+    public void ListenerThatUnregistersItselfDuringDispatchLetsTheOthersHearIt()
+    {
+        var leaver = new Leaver(); var l = new Listener();
+        EventHub.RegisterEvent("hub.test.b", leaver);
+        EventHub.RegisterEvent("hub.test.b", l);
+        EventHub.DispatchEvent(this, "hub.test.b", EventArgs.Empty);
+        EventHub.DispatchEvent(this, "hub.test.b", EventArgs.Empty);
+        Assert.Equal((1, 2), (leaver.Calls, l.Calls));
+    }
+
     [Fact]
     public void DispatchWithoutListenerIsQuiet()
     {

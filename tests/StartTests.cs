@@ -78,6 +78,17 @@ public class StartTests
     }
 
     [Fact]
+    public void SceneChangesGoOnWhenTheCanvasHasNoCommunityButton()
+    {
+        GameHost.Start();
+        Object.DestroyImmediate(GameObject.Find("IxdalorCommunityButton"));
+        GameHost.Do("tap PlayButton", "wait 1");
+        Assert.Equal("DifficultySubScene(Clone)", GameHost.Scene.name);
+        GameHost.Do("tap EasyButton", "wait 1");
+        Assert.Equal("GameSubScene(Clone)", GameHost.Scene.name);
+    }
+
+    [Fact]
     public void EachLevelPlaysWithItsOwnColourButtons()
     {
         string[] levels = { "Easy", "Normal", "Hard", "Hell", "Ghost" };

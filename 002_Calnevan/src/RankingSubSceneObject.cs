@@ -103,12 +103,11 @@ public class RankingSubSceneObject : SubSceneObject
             }
         );
 
-        // Adds frame delta time while each iteration waits 0.1 s, so this counts only part of the
-        // real time waited and the true timeout is longer than three seconds.
+        // Each iteration waits 0.1 s and counts it, so the wait gives up after about three seconds.
         float ELAPSED_TIME = 0.0f;
         while (userScore == null)
         {
-            ELAPSED_TIME += Time.deltaTime;
+            ELAPSED_TIME += 0.1f;
             if (ELAPSED_TIME >= 3.0f)
             {
                 break;
@@ -175,7 +174,7 @@ public class RankingSubSceneObject : SubSceneObject
         float ELAPSED_TIME = 0.0f;
         while (scoreList == null)
         {
-            ELAPSED_TIME += Time.deltaTime;
+            ELAPSED_TIME += 0.1f;
             if (ELAPSED_TIME >= 3.0f)
             {
                 break;
@@ -225,7 +224,7 @@ public class RankingSubSceneObject : SubSceneObject
                 ELAPSED_TIME = 0.0f;
                 while (scoreList == null)
                 {
-                    ELAPSED_TIME += Time.deltaTime;
+                    ELAPSED_TIME += 0.1f;
                     if (ELAPSED_TIME >= 3.0f)
                     {
                         break;
@@ -297,7 +296,7 @@ public class RankingSubSceneObject : SubSceneObject
         float ELAPSED_TIME = 0.0f;
         while (userList == null)
         {
-            ELAPSED_TIME += Time.deltaTime;
+            ELAPSED_TIME += 0.1f;
             if (ELAPSED_TIME >= 3.0f)
             {
                 break;

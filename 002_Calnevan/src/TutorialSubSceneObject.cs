@@ -223,6 +223,8 @@ public class TutorialSubSceneObject : SubSceneObject {
 				block.PlayHitPositionTween();
 			} else {
 				block.PlayHitPositionTween();
+				m_LeftFinger.SetActive(false);
+				m_RightFinger.SetActive(false);
 				m_IgnoreNextTap = false;
 				// Play guide animation
 				GameObject stage = GetChildGameObject("Stage3");

@@ -72,8 +72,8 @@ namespace Calnevan.Core
         public void PrevScene()
         {
             // Does nothing when the previous scene is the first scene, so going back never returns
-            // to the first scene.
-            if (m_PreviousScene != m_SceneInfo.FirstSceneID)
+            // to the first scene, or when there is no previous scene yet (-1).
+            if (m_PreviousScene != m_SceneInfo.FirstSceneID && m_PreviousScene != -1)
             {
                 SetScene(m_PreviousScene);
             }

@@ -77,9 +77,9 @@ namespace Calnevan.Events
             List<IEventListener> listenerList = null;
             if (s_EventListenerTable.TryGetValue(key, out listenerList))
             {
-                // Registering or unregistering on the same key from inside HandleEvent changes the
-                // list while it is being enumerated, which throws.
-                foreach (IEventListener listener in listenerList)
+                // A copy is enumerated, so a listener may register or unregister on the same key from
+                // inside HandleEvent; the change holds from the next dispatch.
+                foreach (IEventListener listener in listenerList.ToArray())
                 {
                     listener.HandleEvent(sender, key, args);
                 }

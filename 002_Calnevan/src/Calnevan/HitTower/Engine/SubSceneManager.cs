@@ -164,9 +164,9 @@ namespace Calnevan.HitTower.Engine
             GameObject ixdalorCommunityButton;
             if (canvas)
             {
-                // Transform.Find returns null if the child is missing, so .gameObject throws
-                // before the null check below.
-                ixdalorCommunityButton = canvas.transform.Find("IxdalorCommunityButton").gameObject;
+                // Transform.Find returns null if the child is missing, and the button is then left alone.
+                Transform ixdalorCommunityButtonTransform = canvas.transform.Find("IxdalorCommunityButton");
+                ixdalorCommunityButton = ixdalorCommunityButtonTransform != null ? ixdalorCommunityButtonTransform.gameObject : null;
                 if (ixdalorCommunityButton != null)
                 {
                     if (task.m_ToSceneID == 0)
