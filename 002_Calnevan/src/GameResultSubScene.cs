@@ -29,9 +29,9 @@ public class GameResultSubScene : SubSceneObject {
 		m_DifficultyLabel = GetChildGameObject("DifficultyLabel").GetComponent<UILabel>();
 		
 		// FETCH DATA FROM MEMORY AND DISPLAY
-		Difficulty answerGameDifficulty = GameDataHolder.GetInstance().GameDifficulty;
+		Difficulty gameDifficulty = GameDataHolder.GetInstance().GameDifficulty;
 		// An unlisted difficulty leaves the label text as it is in the prefab.
-		switch(answerGameDifficulty) {
+		switch(gameDifficulty) {
 			case Difficulty.EASY:
 				m_DifficultyLabel.text = Localization.Get("EASY");
 				break;
@@ -49,12 +49,12 @@ public class GameResultSubScene : SubSceneObject {
                 break;
 		}
 		
-		float lastGameScore = GameDataHolder.GetInstance().GetLastScore(answerGameDifficulty);
+		float lastGameScore = GameDataHolder.GetInstance().GetLastScore(gameDifficulty);
 		// LAST_SCORE must contain a {0} placeholder for the score. float.ToString uses the device
 		// culture, for example 12.5 or 12,5.
 		m_LastGameScoreLabel.text = string.Format(Localization.Get("LAST_SCORE"), lastGameScore.ToString());	
 		
-		float bestGameScore = GameDataHolder.GetInstance().GetBestScore(answerGameDifficulty);
+		float bestGameScore = GameDataHolder.GetInstance().GetBestScore(gameDifficulty);
 		// BEST_SCORE must also contain {0}; on the first game the best equals the last score.
 		m_BestScoreLabel.text = string.Format(Localization.Get("BEST_SCORE"), bestGameScore.ToString());
 	}
@@ -88,9 +88,9 @@ public class GameResultSubScene : SubSceneObject {
 
 	public void OnShareButtonClicked ()
     {
-		Difficulty answerGameDifficulty = GameDataHolder.GetInstance().GameDifficulty;
+		Difficulty gameDifficulty = GameDataHolder.GetInstance().GameDifficulty;
 		// Shares this session's last score, not the best score.
-		float lastGameScore = GameDataHolder.GetInstance().GetLastScore(answerGameDifficulty);
+		float lastGameScore = GameDataHolder.GetInstance().GetLastScore(gameDifficulty);
 		string shareMsgTitle = Localization.Get("SHARE_MESSAGE_TITLE");
 
 		string shareMsgBody = string.Format(Localization.Get("SHARE_MESSAGE_BODY"), lastGameScore.ToString());

@@ -104,11 +104,11 @@ public class RankingSubSceneObject : SubSceneObject
         );
 
         // Each iteration waits 0.1 s and counts it, so the wait gives up after about three seconds.
-        float ELAPSED_TIME = 0.0f;
+        float elapsedTime = 0.0f;
         while (userScore == null)
         {
-            ELAPSED_TIME += 0.1f;
-            if (ELAPSED_TIME >= 3.0f)
+            elapsedTime += 0.1f;
+            if (elapsedTime >= 3.0f)
             {
                 break;
             }
@@ -171,11 +171,11 @@ public class RankingSubSceneObject : SubSceneObject
         }
         );
 
-        float ELAPSED_TIME = 0.0f;
+        float elapsedTime = 0.0f;
         while (scoreList == null)
         {
-            ELAPSED_TIME += 0.1f;
-            if (ELAPSED_TIME >= 3.0f)
+            elapsedTime += 0.1f;
+            if (elapsedTime >= 3.0f)
             {
                 break;
             }
@@ -221,11 +221,11 @@ public class RankingSubSceneObject : SubSceneObject
                 }
                 );
 
-                ELAPSED_TIME = 0.0f;
+                elapsedTime = 0.0f;
                 while (scoreList == null)
                 {
-                    ELAPSED_TIME += 0.1f;
-                    if (ELAPSED_TIME >= 3.0f)
+                    elapsedTime += 0.1f;
+                    if (elapsedTime >= 3.0f)
                     {
                         break;
                     }
@@ -293,11 +293,11 @@ public class RankingSubSceneObject : SubSceneObject
             }
         );
 
-        float ELAPSED_TIME = 0.0f;
+        float elapsedTime = 0.0f;
         while (userList == null)
         {
-            ELAPSED_TIME += 0.1f;
-            if (ELAPSED_TIME >= 3.0f)
+            elapsedTime += 0.1f;
+            if (elapsedTime >= 3.0f)
             {
                 break;
             }

@@ -15,16 +15,16 @@ public class SettingsSubSceneObject : SubSceneObject
 
     /// <summary>
     /// The handlers are attached in Awake, before Start pushes the stored values into the buttons,
-    /// so whether that first assignment raises IsValueChanged depends on OnOffButton.
+    /// so whether that first assignment raises ValueChanged depends on OnOffButton.
     /// </summary>
     void Awake()
     {
         // Get toggle buttons
         m_MusicToggleButton = GetChildGameObject("MusicOnOffButton").GetComponent<OnOffButton>();
-        m_MusicToggleButton.GetComponent<OnOffButton>().IsValueChanged += OnMusicOnOffValueChanged;
+        m_MusicToggleButton.GetComponent<OnOffButton>().ValueChanged += OnMusicOnOffValueChanged;
 
         m_SFXToggleButton = GetChildGameObject("SoundEffectOnOffButton").GetComponent<OnOffButton>();
-        m_SFXToggleButton.GetComponent<OnOffButton>().IsValueChanged += OnSFXOnOffValueChanged;
+        m_SFXToggleButton.GetComponent<OnOffButton>().ValueChanged += OnSFXOnOffValueChanged;
     }
 
     private void Start()

@@ -23,8 +23,8 @@ public class TutorialSubSceneObject : SubSceneObject {
 	private Queue<DroppableBlock> m_DroppableBlocksQueue;
 	private Stack<DroppableBlock> m_InactiveStack;
 	
-	// Track whether next tap should have ignored
-	private bool m_IgnoreNextTap = false;
+	// Track whether the next tap goes to the colour buttons rather than the chat bubbles
+	private bool m_ButtonInputEnabled = false;
 	/// <summary>
 	/// Counts correct taps in the practice round; after four the guide moves on to ChatBubble4.
 	/// </summary>
@@ -225,7 +225,7 @@ public class TutorialSubSceneObject : SubSceneObject {
 				block.PlayHitPositionTween();
 				m_LeftFinger.SetActive(false);
 				m_RightFinger.SetActive(false);
-				m_IgnoreNextTap = false;
+				m_ButtonInputEnabled = false;
 				// Play guide animation
 				GameObject stage = GetChildGameObject("Stage3");
 				stage.transform.Find("ChatBubble3").gameObject.SetActive(false);
@@ -245,7 +245,7 @@ public class TutorialSubSceneObject : SubSceneObject {
 			block.PlayDiePositionTween(new EventDelegate(OnRetry));
 
 			// Invalidate next input
-			m_IgnoreNextTap = false;
+			m_ButtonInputEnabled = false;
 		}
 		
 	}
@@ -255,19 +255,18 @@ public class TutorialSubSceneObject : SubSceneObject {
 		if(Input.touchCount ==1) {
 		
 			if(Input.GetTouch(0).phase == TouchPhase.Began) {
-				// Despite its name, true means taps go to the colour buttons; false means a tap
-				// advances the chat bubbles.
-				if(m_IgnoreNextTap) {
+				// False means a tap advances the chat bubbles.
+				if(m_ButtonInputEnabled) {
 					// Check which one was tapped
 					foreach (Touch touch in Input.touches) {
 						// Uses the mouse position, which Unity maps to the touch on phones; the
 						// loop repeats the same raycast per touch.
-						RaycastHit2D ray = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero);
+						RaycastHit2D hit = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero);
 						
-						if (ray.collider != null) {
+						if (hit.collider != null) {
 							// Matches by object name, so the button objects must stay named
 							// Button_Red and Button_Blue.
-							switch (ray.collider.transform.name) {
+							switch (hit.collider.transform.name) {
 							case "Button_Red":
 								OnRedButtonClicked ();
 								break;
@@ -348,10 +347,10 @@ public class TutorialSubSceneObject : SubSceneObject {
 				stage3.transform.Find ("ChatBubble2").gameObject.SetActive(false);
 				stage3.transform.Find ("ChatBubble3").gameObject.SetActive(true);
 				// Hands input to the colour buttons for the practice round.
-				m_IgnoreNextTap = true;
+				m_ButtonInputEnabled = true;
 				ShowFinger();
 			} else if(stage3.transform.Find ("ChatBubble3a").gameObject.activeSelf) {
-				m_IgnoreNextTap = true;
+				m_ButtonInputEnabled = true;
 				ShowFinger();
 				stage3.transform.Find ("ChatBubble3a").gameObject.SetActive(false);
 				stage3.transform.Find ("ChatBubble3").gameObject.SetActive(true);

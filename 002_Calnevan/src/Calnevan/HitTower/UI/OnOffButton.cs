@@ -16,7 +16,7 @@ namespace Calnevan.HitTower.UI
 		private UIScrollBar m_ScrollBar;
 		private UILabel m_Label;
 
-		public EventDispatcher.EventHandler IsValueChanged;
+		public EventDispatcher.EventHandler ValueChanged;
 
 		private Vector3 LABEL_OFF_POSITION = new Vector3(35, 0, 0);
 		private Vector3 LABEL_ON_POSITION = new Vector3(-35, 0, 0);
@@ -68,7 +68,7 @@ namespace Calnevan.HitTower.UI
 				m_ButtonSprite.spriteName = "btn_switch_off_deco";
 			}
 			// Listeners are told on every scroll change, even when the state did not flip.
-			DispatchEvent(IsValueChanged, EventArgs.Empty);
+			DispatchEvent(ValueChanged, EventArgs.Empty);
 		}
 	}
 }

@@ -1,5 +1,5 @@
 using UnityEngine;
-namespace Calnevan.social.Ixdalor.Fields {
+namespace Calnevan.Social.Ixdalor.Fields {
 	/// <summary>
 	/// Field name keys used in Ixdalor user data requests.
 	/// </summary>
