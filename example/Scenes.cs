@@ -1,5 +1,6 @@
 // What Unity's editor-made scenes and prefabs would hold: only the objects, names and wiring that the
 // game's scripts look up. Art and sounds are blank placeholders (a sprite or clip is just its name).
+using Calnevan.HitTower.Data;
 using Calnevan.HitTower.Engine;
 using Calnevan.HitTower.UI;
 using Calnevan.HitTower.View;
@@ -148,7 +149,7 @@ public static class Scenes
 
     private static void BuildMenu()
     {
-        MenuSubSceneObject menu = SubScene<MenuSubSceneObject>("MenuSubScene", 0);
+        MenuSubSceneObject menu = SubScene<MenuSubSceneObject>("MenuSubScene", Constants.SUBSCENE_MENU);
         GameObject go = menu.gameObject;
         Sprite(go, "Logo", "logo", 0, 450);
         Button(go, "PlayButton", "btn_play", 0, 100, menu, "OnPlayButtonClick");
@@ -172,7 +173,7 @@ public static class Scenes
 
     private static void BuildRanking()
     {
-        RankingSubSceneObject ranking = SubScene<RankingSubSceneObject>("RankingSubScene", 1);
+        RankingSubSceneObject ranking = SubScene<RankingSubSceneObject>("RankingSubScene", Constants.SUBSCENE_RANKING);
         GameObject panel = Child(ranking.gameObject, "RankingPanel");
         RankingContentManager manager = panel.AddComponent<RankingContentManager>();
         for (int i = 0; i < LEVELS.Length; i++)
@@ -187,7 +188,7 @@ public static class Scenes
 
     private static void BuildDifficulty()
     {
-        DifficultySubSceneObject difficulty = SubScene<DifficultySubSceneObject>("DifficultySubScene", 2);
+        DifficultySubSceneObject difficulty = SubScene<DifficultySubSceneObject>("DifficultySubScene", Constants.SUBSCENE_DIFFICULTY);
         for (int i = 0; i < LEVELS.Length; i++)
         {
             Button(difficulty.gameObject, LEVELS[i] + "Button", "btn_" + LEVELS[i].ToLower(), 0, 300 - i * 120, difficulty, "On" + LEVELS[i] + "ButtonClicked");
@@ -197,7 +198,7 @@ public static class Scenes
 
     private static void BuildGame(GameObject block)
     {
-        GameSubscene game = SubScene<GameSubscene>("GameSubScene", 3);
+        GameSubscene game = SubScene<GameSubscene>("GameSubScene", Constants.SUBSCENE_GAME);
         GameObject go = game.gameObject;
         game.m_GameStartSound = new AudioClip("se_game_start");
         game.m_Block = block;
@@ -224,7 +225,7 @@ public static class Scenes
 
     private static void BuildResult()
     {
-        GameResultSubScene result = SubScene<GameResultSubScene>("ResultSubScene", 4);
+        GameResultSubScene result = SubScene<GameResultSubScene>("ResultSubScene", Constants.SUBSCENE_RESULT);
         GameObject go = result.gameObject;
         Label(go, "DifficultyLabel", 0, 400);
         Label(go, "LastGameScoreLabel", 0, 250);
@@ -236,7 +237,7 @@ public static class Scenes
 
     private static void BuildSettings()
     {
-        SettingsSubSceneObject settings = SubScene<SettingsSubSceneObject>("SettingsSubScene", 5);
+        SettingsSubSceneObject settings = SubScene<SettingsSubSceneObject>("SettingsSubScene", Constants.SUBSCENE_SETTINGS);
         GameObject go = settings.gameObject;
         string[] switches = { "Music", "SoundEffect" };
         for (int i = 0; i < switches.Length; i++)
@@ -254,7 +255,7 @@ public static class Scenes
 
     private static void BuildTutorial(GameObject block)
     {
-        TutorialSubSceneObject tutorial = SubScene<TutorialSubSceneObject>("TutorialSubScene", 6);
+        TutorialSubSceneObject tutorial = SubScene<TutorialSubSceneObject>("TutorialSubScene", Constants.SUBSCENE_TUTORIAL);
         GameObject go = tutorial.gameObject;
         tutorial.m_Block = block;
         GameObject stage1 = Child(go, "Stage1", 0, 0, false);

@@ -5,6 +5,7 @@ using Calnevan.Utils;
 using Calnevan.Events;
 using Calnevan.Social.Ixdalor;
 using Calnevan.HitTower.Engine;
+using Calnevan.HitTower.Data;
 
 public class MenuSubSceneObject : SubSceneObject {
     private CalneVanIxdalorAPI m_CalneVanIxdalorAPI;
@@ -21,7 +22,7 @@ public class MenuSubSceneObject : SubSceneObject {
     }
 
     /// <summary>
-    /// Players who have not finished the tutorial are sent to subscene 6 first. Ixdalor is
+    /// Players who have not finished the tutorial are sent to the tutorial sub-scene first. Ixdalor is
     /// initialized and its handlers attached only once, when the API is not yet initialized, so
     /// returning to the menu does not subscribe twice.
     /// </summary>
@@ -30,7 +31,7 @@ public class MenuSubSceneObject : SubSceneObject {
         RaiseEnableSceneTransit();
 
         if (!GameDataHolder.GetInstance().IsTutorialFinished) {
-            OnExitSubScene (6, 0, true);
+            OnExitSubScene (Constants.SUBSCENE_TUTORIAL, SubSceneManager.TRANSITION_NONE, true);
         } else {
 
             m_CalneVanIxdalorAPI = CalneVanIxdalorAPI.GetInstance ();
@@ -90,13 +91,13 @@ public class MenuSubSceneObject : SubSceneObject {
     }
     
     public void OnSettingsButtonClick(){
-        OnExitSubScene(5, 1, true);
+        OnExitSubScene(Constants.SUBSCENE_SETTINGS, SubSceneManager.TRANSITION_ROTATE_COUNTERCLOCKWISE, true);
     }
     public void OnRankingButtonClick(){
-        OnExitSubScene(1, 1, true);
+        OnExitSubScene(Constants.SUBSCENE_RANKING, SubSceneManager.TRANSITION_ROTATE_COUNTERCLOCKWISE, true);
     }
     public void OnPlayButtonClick(){
-        OnExitSubScene(2, 1, true);
+        OnExitSubScene(Constants.SUBSCENE_DIFFICULTY, SubSceneManager.TRANSITION_ROTATE_COUNTERCLOCKWISE, true);
     }
 
     /// <summary>

@@ -384,8 +384,8 @@ public class RankingSubSceneObject : SubSceneObject
 
     public void OnMenuButtonClicked()
     {
-        // Scene 0 is the title scene; the ranking scene is destroyed once the transition finishes.
-        OnExitSubScene(0, SubSceneManager.TRANSITION_ROTATE_CLOCKWISE, true);
+        // Goes back to the menu; the ranking scene is destroyed once the transition finishes.
+        OnExitSubScene(Constants.SUBSCENE_MENU, SubSceneManager.TRANSITION_ROTATE_CLOCKWISE, true);
     }
 
     /// <summary>

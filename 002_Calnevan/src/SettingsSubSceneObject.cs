@@ -2,6 +2,7 @@ using UnityEngine;
 
 using Calnevan.HitTower;
 using Calnevan.HitTower.Engine;
+using Calnevan.HitTower.Data;
 using Calnevan.HitTower.UI;
 using Calnevan.Sound;
 
@@ -60,6 +61,6 @@ public class SettingsSubSceneObject : SubSceneObject
 
     public void OnMenuButtonClicked()
     {
-        OnExitSubScene(0, SubSceneManager.TRANSITION_ROTATE_CLOCKWISE, true);
+        OnExitSubScene(Constants.SUBSCENE_MENU, SubSceneManager.TRANSITION_ROTATE_CLOCKWISE, true);
     }
 }

@@ -376,9 +376,8 @@ public class TutorialSubSceneObject : SubSceneObject {
 			}  else if(stage3.transform.Find ("ChatBubble10").gameObject.activeSelf) {
 				// Go back to stage scene
 				GameDataHolder.GetInstance().IsTutorialFinished = true;
-				// Marks the tutorial done and leaves for scene 0, which is INIT in
-				// HitTowerSceneInfo.
-				OnExitSubScene(0, 1, true);
+				// Marks the tutorial done and leaves for the menu sub-scene.
+				OnExitSubScene(Constants.SUBSCENE_MENU, SubSceneManager.TRANSITION_ROTATE_COUNTERCLOCKWISE, true);
 			}
 
 			break;

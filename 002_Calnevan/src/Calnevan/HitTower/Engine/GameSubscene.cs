@@ -470,8 +470,8 @@ namespace Calnevan.HitTower.Engine
         }
         
         public void OnGameEndAnimationFinished(){
-            // Leaves for subscene 4 with transit mode 1 and destroys this scene.
-            OnExitSubSceneDone(4,1,true);
+            // Leaves for the result sub-scene, turning counter-clockwise, and destroys this scene.
+            OnExitSubSceneDone(Constants.SUBSCENE_RESULT,SubSceneManager.TRANSITION_ROTATE_COUNTERCLOCKWISE,true);
         }
 
         public void ReuseBlock(DroppableBlock block){

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using Calnevan.HitTower.Data;
 using Calnevan.Social.Ixdalor;
 using Calnevan.Sound;
 
@@ -63,7 +64,7 @@ namespace Calnevan.HitTower.Engine
             // Get Sound Configuration
             SoundConfiguration.Initialize();
 
-            // Instantiate the first SubScene: TitleSubScene (id = 0)
+            // Instantiate the first SubScene: the menu (SUBSCENE_MENU)
             InstantiateFirstSubScene();
         }
 
@@ -77,8 +78,8 @@ namespace Calnevan.HitTower.Engine
         
         private void InstantiateFirstSubScene()
         {
-            // Requires a prefab whose sceneID is 0.
-            m_CurrentScene = NGUITools.AddChild(this.gameObject, m_SubScenePrefabsDictionary[0]);
+            // Requires a prefab whose sceneID is SUBSCENE_MENU.
+            m_CurrentScene = NGUITools.AddChild(this.gameObject, m_SubScenePrefabsDictionary[Constants.SUBSCENE_MENU]);
             m_CurrentScene.SetActive(true);
             m_InstantiatedScenesList.Add(m_CurrentScene);
             m_CurrentScene.GetComponent<SubSceneObject>().EnableSceneTransit += EnableSceneTransit;
@@ -169,7 +170,7 @@ namespace Calnevan.HitTower.Engine
                 ixdalorCommunityButton = ixdalorCommunityButtonTransform != null ? ixdalorCommunityButtonTransform.gameObject : null;
                 if (ixdalorCommunityButton != null)
                 {
-                    if (task.m_ToSceneID == 0)
+                    if (task.m_ToSceneID == Constants.SUBSCENE_MENU)
                     {
                         ixdalorCommunityButton.SetActive(true);
                     }
