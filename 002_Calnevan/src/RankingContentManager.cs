@@ -111,10 +111,9 @@ public class RankingContentManager : UIComponent
             UserRecord record = new UserRecord();
             record.m_UserDisplayName = user.displayName;
             
-            var s = user.thumbnailUrl;
             // Drops any query string from the thumbnail address; an address without '?' is kept
             // whole.
-            var listUrl = s.Split('?');
+            var listUrl = user.thumbnailUrl.Split('?');
             record.m_ThumbnailURL = listUrl[0];
             Debug.Log("add user: "+user.id);
             

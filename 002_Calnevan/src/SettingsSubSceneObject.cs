@@ -22,10 +22,10 @@ public class SettingsSubSceneObject : SubSceneObject
     {
         // Get toggle buttons
         m_MusicToggleButton = GetChildGameObject("MusicOnOffButton").GetComponent<OnOffButton>();
-        m_MusicToggleButton.GetComponent<OnOffButton>().ValueChanged += OnMusicOnOffValueChanged;
+        m_MusicToggleButton.ValueChanged += OnMusicOnOffValueChanged;
 
         m_SFXToggleButton = GetChildGameObject("SoundEffectOnOffButton").GetComponent<OnOffButton>();
-        m_SFXToggleButton.GetComponent<OnOffButton>().ValueChanged += OnSFXOnOffValueChanged;
+        m_SFXToggleButton.ValueChanged += OnSFXOnOffValueChanged;
     }
 
     private void Start()

@@ -173,19 +173,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        /// <summary>By type name; a script's base class names match too.</summary>
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in m_Components)
-            {
-                for (Type t = c.GetType(); t != null; t = t.BaseType)
-                {
-                    if (t.Name == type && !c.m_Destroyed) return c;
-                }
-            }
-            return null;
-        }
-
         /// <summary>This object's or an active descendant's component.</summary>
         public T GetComponentInChildren<T>()
         {

@@ -135,7 +135,7 @@ namespace Calnevan.HitTower.Engine
 					case "Eyes":
 						// The integer Random.Range excludes the maximum, so the eyes sprite is one
 						// of eyes1 to eyes7.
-						int eyesNumber = (int)UnityEngine.Random.Range (1, 8);
+						int eyesNumber = UnityEngine.Random.Range (1, 8);
 						child.gameObject.GetComponent<UISprite> ().spriteName = "eyes" + eyesNumber;
 						break;
 					case "Face":

@@ -358,7 +358,7 @@ namespace Calnevan.HitTower.Engine
 
         public override void OnEnterSubSceneDone(){
             RaiseEnableSceneTransit();
-            m_Chick.GetComponent<Rigidbody>().GetComponent<Rigidbody>().isKinematic = false;
+            m_Chick.GetComponent<Rigidbody>().isKinematic = false;
         }
 
         /// <summary>

@@ -99,7 +99,7 @@ namespace Calnevan.HitTower.Engine
             {
                 // Returns the first match; instances that were hidden rather than destroyed are
                 // reused.
-                if ((subSceneInstance.GetComponent("SubSceneObject") as SubSceneObject).sceneID == sceneID)
+                if (subSceneInstance.GetComponent<SubSceneObject>().sceneID == sceneID)
                 {
                     resultInstance = subSceneInstance;
                     break;
